@@ -187,7 +187,7 @@ namespace Sage.ComponentServices
 						{
 							// Inherited attributes are not counted; the marker must be declared on
 							// the type itself.
-							Attribute[] attributes = (Attribute[]) t.GetCustomAttributes(false);
+							object[] attributes = t.GetCustomAttributes(false);
 							
 							foreach(System.Attribute attrib in attributes)
 							{
