@@ -1,7 +1,5 @@
 using System.Xml;
-using Sage.Activation;
 using Sage.Configuration;
-using Sage.ComponentServices;
 
 //----------------------------------------------------------------------
 namespace Sage.ComponentServices
@@ -57,7 +55,6 @@ namespace Sage.ComponentServices
 
 			XmlDocument dotNetCompsDoc = new XmlDocument();
 			dotNetCompsDoc.LoadXml(dotNetComps);
-			XmlNodeList x = dotNetCompsDoc.SelectNodes("//Component");
 
 			// The result is loaded as XML below, so it must be a well-formed document; a parse
 			// failure propagates to the caller.
@@ -66,13 +63,13 @@ namespace Sage.ComponentServices
 			XmlDocument comCompsDoc = new XmlDocument();
 			comCompsDoc.LoadXml(comComps);
 			
-			XmlNodeList y = comCompsDoc.SelectNodes("//Component");
+			XmlNodeList comCompNodes = comCompsDoc.SelectNodes("//Component");
 
 			// The .NET document is the output, so system-registered entries are appended after the
 			// .NET entries and the order stays .NET first.
 			XmlNode dotNetCompsNode = dotNetCompsDoc.SelectSingleNode("//Components");
 
-			foreach(XmlNode n in y)
+			foreach(XmlNode n in comCompNodes)
 			{
 				// A node must be imported into the target document before it can be appended
 				// there; the deep copy keeps its attributes and children.
