@@ -124,9 +124,9 @@ namespace Sage.ComponentServices
 							}
 						}
 					}
-					catch(Exception exp)
+					catch(Exception)
 					{
-						string message = exp.Message;
+						// Skip the file when it cannot be read as XML
 					}
 				}
 			}
@@ -181,9 +181,7 @@ namespace Sage.ComponentServices
 						Assembly a = Assembly.LoadFrom(info.FullName);
 						// Only public types are considered, so a marked internal class is never
 						// returned.
-						Type[] types = a.GetExportedTypes();
-
-						foreach(Type t in types)
+						foreach(Type t in a.GetExportedTypes())
 						{
 							// Inherited attributes are not counted; the marker must be declared on
 							// the type itself.
@@ -322,7 +320,7 @@ namespace Sage.ComponentServices
 		/// <returns>True if type is derived from baseClass; otherwise false</returns>
 		static private bool TypeIsDerivedFrom(Type baseClass, Type type)
 		{
-			bool sameClass = false;
+			bool isDerived = false;
 
 			// Only base classes are checked; for an interface type this loop finds nothing, and
 			// interfaces are handled by the separate interface check.
@@ -332,12 +330,12 @@ namespace Sage.ComponentServices
 				// name loaded from another copy of the assembly still matches.
 				if (parentType.FullName == baseClass.FullName)
 				{
-					sameClass = true;
+					isDerived = true;
 					break;
 				}
 			}
 
-			return sameClass;
+			return isDerived;
 		}
 
 		/// <summary>
